@@ -40,8 +40,7 @@ public static class Host {
     /// <summary>Builds the scene and runs its first frame.</summary>
     public static string Start() {
         Build();
-        Player.Frame(Step);
-        return Screen();
+        return Frame();
     }
 
     static void Build() {
@@ -122,13 +121,17 @@ public static class Host {
         foreach (MonoBehaviour script in target.components.OfType<MonoBehaviour>()) {
             script.GetType().GetMethod(words[2], Type.EmptyTypes)?.Invoke(script, null);
         }
-        Player.Frame(Step);
-        return Screen();
+        return Frame();
     }
 
     /// <summary>Clicks the object's Button; the frame that takes the click then runs.</summary>
     public static string Click(GameObject target) {
         target.GetComponent<Button>()?.onClick.Invoke();
+        return Frame();
+    }
+
+    // Runs the frame that takes a start, click or call, and shows its screen.
+    static string Frame() {
         Player.Frame(Step);
         return Screen();
     }
