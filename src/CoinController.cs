@@ -6,9 +6,9 @@ using UnityEngine.UI;
 public class CoinController : MonoBehaviour {
     private Button button;
     private Vector3 target;
-    private float ap;
-	private float pp;
-	private float ba;
+    private float top;
+	private float bottom;
+	private float swingStart;
     private bool move = true;
 
     private void Update() { }
@@ -16,10 +16,10 @@ public class CoinController : MonoBehaviour {
     private void Start () {
         button = this.GetComponent<Button>();
         button.onClick.AddListener(Click);
-		ba = transform.localPosition.y;
+		swingStart = transform.localPosition.y;
         // The coin bobs 8 units either side of where it was placed.
-        pp = ba - 8;
-        ap = ba + 8;
+        bottom = swingStart - 8;
+        top = swingStart + 8;
         StartCoroutine(Fly());
     }
 
@@ -33,22 +33,22 @@ public class CoinController : MonoBehaviour {
     private IEnumerator Fly() {
         // Three up-and-down swings, then an uncollected coin removes itself.
         for (int w = 0; w < 3; w++) {
-            float ball = ba;
-            while (ball <= ap) {
-                transform.localPosition = new Vector3(transform.localPosition.x, ball, 0);
+            float risingY = swingStart;
+            while (risingY <= top) {
+                transform.localPosition = new Vector3(transform.localPosition.x, risingY, 0);
                 yield return new WaitForSeconds(0.01f);
-                ball += 0.2f;
+                risingY += 0.2f;
             }
             // Only the first rise starts mid-way (40 steps of 0.2); every later swing spans the
             // full 16 units, about 80 steps.
-            ba = ap;
-            float bal = ba;
-            while (bal >= pp) {
-                transform.localPosition = new Vector3(transform.localPosition.x, bal, 0);
+            swingStart = top;
+            float fallingY = swingStart;
+            while (fallingY >= bottom) {
+                transform.localPosition = new Vector3(transform.localPosition.x, fallingY, 0);
                 yield return new WaitForSeconds(0.01f);
-                bal -= 0.2f;
+                fallingY -= 0.2f;
             }
-            ba = pp;
+            swingStart = bottom;
         }
         Destroy(this.gameObject);
     }
