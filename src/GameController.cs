@@ -126,8 +126,7 @@ public class GameController : MonoBehaviour {
         // missAll is never reset, so this fires once.
         if(missAll == 10) {
             AchievementsManager.AddProgress("3", 1);
-			Achievement a = AchievementsManager.achs[3];
-			AchievementsUI.Instance.ShowNotify(a);
+			AchievementsUI.Instance.ShowNotify(AchievementsManager.achs[3]);
         }
         if (MissStreak >= 3) {
             ShowGuy();

@@ -68,20 +68,17 @@ public class PonyController : MonoBehaviour {
         if (killed == 10) {
 
             AchievementsManager.AddProgress("0", 1);
-			Achievement a = AchievementsManager.achs[0];
-			AchievementsUI.Instance.ShowNotify(a);
+			AchievementsUI.Instance.ShowNotify(AchievementsManager.achs[0]);
 		}
         if(killed == 100) {
 
             AchievementsManager.AddProgress("1", 1);
-			Achievement a = AchievementsManager.achs[1];
-			AchievementsUI.Instance.ShowNotify(a);
+			AchievementsUI.Instance.ShowNotify(AchievementsManager.achs[1]);
 		}
         if(killed == 1000) {
 
             AchievementsManager.AddProgress("2", 1);
-			Achievement a = AchievementsManager.achs[2];
-			AchievementsUI.Instance.ShowNotify(a);
+			AchievementsUI.Instance.ShowNotify(AchievementsManager.achs[2]);
 		}
         // Bullets were checked above, so this always consumes one.
         WeaponController.Instance.Shot();
