@@ -102,7 +102,7 @@ public class GameController : MonoBehaviour {
     public void SpawnPony(float offset) {
 		float half = GameField.GetComponent<RectTransform>().rect.height / 2f;
 		// Keeps the pony 70 units inside the field's top and bottom.
-		float up = Random.Range(-1*half + 70, half - 70);
+		float up = Random.Range(-half + 70, half - 70);
 
         GameObject pony = Instantiate(Pony[Random.Range(0, Pony.Length)]);
         pony.GetComponent<PonyController>().Velocity = ponyVelocity;
